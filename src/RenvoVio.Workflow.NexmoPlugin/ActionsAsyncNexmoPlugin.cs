@@ -1,0 +1,7 @@
+namespace RenvoVio.Workflow.Core.Plugins
+{
+	public enum ActionsAsyncNexmoPlugin
+	{
+		NotCorrect = 0
+	}
+}
