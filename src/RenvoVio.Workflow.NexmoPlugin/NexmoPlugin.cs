@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using RenvoVio.Workflow.Core.Helpers;
 using RenvoVio.Workflow.Core.Model;
+using RenvoVio.Workflow.Core.Parser;
 using RenvoVio.Workflow.Core.Plugins.CustomWorkflowProviders;
 using RenvoVio.Workflow.Core.Runtime;
 using Nexmo.Api;
