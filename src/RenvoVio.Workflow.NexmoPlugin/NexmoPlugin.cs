@@ -36,17 +36,17 @@ namespace RenvoVio.Workflow.Core.Plugins
         public virtual void ActionNexmoSendMessage(ProcessInstance processInstance, WorkflowRuntime runtime,
             Dictionary<string, string> parameters)
         {
-            var apiKey = GetParameterOrFromSettingsOrDefault<ParametersNexmoPlugin>(parameters,ParametersNexmoPlugin.ApiKey, string.Empty);
-            var apiSecret = GetParameterOrFromSettingsOrDefault<ParametersNexmoPlugin>(parameters,ParametersNexmoPlugin.ApiSecret, string.Empty);
+            var apiKey = GetParameterOrFromSettingsOrDefault(parameters,ParametersNexmoPlugin.ApiKey, string.Empty);
+            var apiSecret = GetParameterOrFromSettingsOrDefault(parameters,ParametersNexmoPlugin.ApiSecret, string.Empty);
             if (Credentials == null || Credentials.ApiKey != apiKey || Credentials.ApiSecret != apiSecret)
             {
                 Credentials = Nexmo.Api.Request.Credentials.FromApiKeyAndSecret(apiKey, apiSecret);
                 Client = new NexmoClient(Credentials);
             }
             
-            var to =  GetParameterOrFromSettingsOrDefault<ParametersNexmoPlugin>(parameters, ParametersNexmoPlugin.To, string.Empty);
-            var from =  GetParameterOrFromSettingsOrDefault<ParametersNexmoPlugin>(parameters, ParametersNexmoPlugin.From, string.Empty);
-            var message =  GetParameterOrFromSettingsOrDefault<ParametersNexmoPlugin>(parameters, ParametersNexmoPlugin.Message, string.Empty);
+            var to =  GetParameterOrFromSettingsOrDefault(parameters, ParametersNexmoPlugin.To, string.Empty);
+            var from =  GetParameterOrFromSettingsOrDefault(parameters, ParametersNexmoPlugin.From, string.Empty);
+            var message =  GetParameterOrFromSettingsOrDefault(parameters, ParametersNexmoPlugin.Message, string.Empty);
              
             Client.SmsClient.SendAnSms(new Nexmo.Api.Messaging.SendSmsRequest()
             {
