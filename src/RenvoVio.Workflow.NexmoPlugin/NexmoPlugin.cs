@@ -21,7 +21,7 @@ namespace RenvoVio.Workflow.Core.Plugins
 
     public class NexmoPlugin : WorkflowPlugin<ActionsNexmoPlugin, ActionsAsyncNexmoPlugin, ConditionsNexmoPlugin, ConditionsAsyncNexmoPlugin>
     {
-        protected Nexmo.Api.NexmoClient Client;
+        protected NexmoClient Client;
         protected Nexmo.Api.Request.Credentials Credentials;
 
         protected virtual void InitialActions()
